@@ -1,0 +1,8 @@
+using Cysharp.Threading.Tasks;
+using VallezaFramework;
+using Microsoft.MixedReality.Toolkit.UI;
+using UnityEngine;
+
+public class FindReferences
+{
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Visualization
+{
+    [Serializable] public class StateMachinePort
+    {
+    }
+}

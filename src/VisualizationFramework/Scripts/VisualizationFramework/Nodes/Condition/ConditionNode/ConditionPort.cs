@@ -1,0 +1,7 @@
+namespace Visualization
+{
+    [System.Serializable]
+    public class ConditionPort
+    {
+    }
+}
