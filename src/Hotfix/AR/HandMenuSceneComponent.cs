@@ -1,6 +1,5 @@
 using DG.Tweening;
 using VallezaFramework;
-using Microsoft.MixedReality.Toolkit.SpatialAwareness;
 using Microsoft.MixedReality.Toolkit.Utilities.Solvers;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using VallezaFramework;
-using VallezaResoure;
 using Microsoft.MixedReality.Toolkit.UI;
 using QFramework;
 using QRTracking;

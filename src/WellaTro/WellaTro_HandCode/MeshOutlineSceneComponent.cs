@@ -9,7 +9,7 @@ public class MeshOutlineSceneComponent : SceneComponent
     /// <summary> 场景组件启动方法 </summary>
     public override void StartComponent()
     {
-        MeshOutline[] objects = DataFrameComponent.Hierarchy_GetAllObjectsInScene<MeshOutline>();
+        MeshOutline[] objects = DataFrameComponent.Hierarchy_GetAllObjectsInScene<MeshOutline>().ToArray();
         foreach(MeshOutline meshOutline in objects)
         {
             if (!meshOutline.gameObject.name.Contains("rk"))

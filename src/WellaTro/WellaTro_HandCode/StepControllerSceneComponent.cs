@@ -1,4 +1,3 @@
-using Microsoft.MixedReality.Toolkit.Services.InputSystem;
 using Microsoft.MixedReality.Toolkit.UI;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System;
 using Cysharp.Threading.Tasks;
-using DltFramework;
+using VallezaFramework;
 using Microsoft.MixedReality.Toolkit.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -13,6 +13,7 @@ namespace Visualization
 	/// </summary>
 	public abstract class BaseActionNode : Node, IBelongToVisualization
 	{
+		[Input]
 		public ActionPort ActionPort;
 
 		public abstract string NodeName { get; }

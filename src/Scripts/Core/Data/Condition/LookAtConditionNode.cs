@@ -23,8 +23,6 @@ namespace Visualization {
         public string targetPath;
         public override string NodeName => "看向判断";
 
-        protected override bool TakeNot => takeNot;
-
         private void GetObjectPath() { gameObjectPath = GlobalKit.GetCurrentGameObjectPath(gameObjectPath); }
         private void GetTargetPoint() { targetPoint = GlobalKit.GetCurrentGameObjectWorldPosition(); }
         private void GetTargetObjPath() { targetPath = GlobalKit.GetCurrentGameObjectPath(targetPath); }

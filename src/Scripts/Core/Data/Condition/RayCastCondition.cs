@@ -29,7 +29,7 @@ namespace Visualization {
             rayCastCondition.GameObjectPath = gameObjectPath;
             rayCastCondition.RayDistance = rayDistance;
             rayCastCondition.CameraPath = isSpecifiedCamera ? cameraPath : "";
-            rayCastCondition.LayerMask = isSpecifiedLayer ? layerMask : new LayerMask();
+            rayCastCondition.LayerMask = isSpecifiedLayer ? layerMask : (LayerMask)Physics.AllLayers;
 
             return rayCastCondition;
         }

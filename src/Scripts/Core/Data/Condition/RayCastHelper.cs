@@ -17,7 +17,11 @@ namespace Visualization {
 
         private void Start() { _camera = GetComponent<Camera>(); }
 
-        private void Update() { OnUpdateAction?.Invoke(); }
+        private void Update() {
+            OnUpdateAction?.Invoke();
+            if (Input.GetMouseButtonDown(0)) { PerformRayCast(_camera.ScreenPointToRay(Input.mousePosition), OnClickedLeftAction); }
+            if (Input.GetMouseButtonDown(1)) { PerformRayCast(_camera.ScreenPointToRay(Input.mousePosition), OnClickedRightAction); }
+        }
 
         private void PerformRayCast(Ray ray, params Action<Ray>[] actions) {
             foreach (var action in actions) { action?.Invoke(ray); }

@@ -1,5 +1,5 @@
 using Cysharp.Threading.Tasks;
-using DltFramework;
+using VallezaFramework;
 using HotFix;
 using UnityEngine;
 

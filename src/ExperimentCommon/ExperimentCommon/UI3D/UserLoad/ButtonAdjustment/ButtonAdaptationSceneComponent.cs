@@ -1,5 +1,5 @@
 using Cysharp.Threading.Tasks;
-using DltFramework;
+using VallezaFramework;
 using Microsoft.MixedReality.Toolkit.Input;
 using Microsoft.MixedReality.Toolkit.Utilities;
 using Microsoft.MixedReality.Toolkit.UI;

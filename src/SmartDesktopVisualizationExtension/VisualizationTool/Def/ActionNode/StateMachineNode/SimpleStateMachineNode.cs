@@ -28,6 +28,7 @@ namespace Visualization
         [Input(ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public StateMachinePort LastStateMachine;
 
+        [Output]
         public StateMachinePort NextStateMachine;
 
         public ConditionType conditionType;

@@ -18,6 +18,7 @@ namespace Visualization
 
         private bool FsmNameEmptyError => string.IsNullOrEmpty(fsmName);
 
+        [Output]
         public StateMachinePort NextStateMachine;
 
         public ExecuteType enterExecuteType;

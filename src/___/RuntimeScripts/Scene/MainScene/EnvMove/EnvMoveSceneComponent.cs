@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using AudioKit;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
 using VallezaFramework;
@@ -12,13 +11,10 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using VRKit;
 using XNode;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
-using ThunderWire.Helpers;
 using Microsoft.MixedReality.Toolkit;
-using static LookPartCategory;
 
 public class EnvMoveSceneComponent : SceneComponent
 {

@@ -1,4 +1,4 @@
-using DltFramework;
+using VallezaFramework;
 using UnityEngine;
 
 /// <summary>

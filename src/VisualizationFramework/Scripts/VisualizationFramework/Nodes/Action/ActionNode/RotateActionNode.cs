@@ -1,4 +1,4 @@
-using RenviVel;
+using VallezaFramework;
 using DG.Tweening;
 using QFramework;
 using UnityEngine;

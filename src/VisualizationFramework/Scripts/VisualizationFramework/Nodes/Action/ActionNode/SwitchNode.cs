@@ -6,6 +6,7 @@ namespace Visualization
     [CreateNodeMenu("动作/转换器")]
     public class SwitchNode : Node,IBelongToVisualization
     {
+        [Input]
         public SwitchPort SwitchPort;
 
         [Output(ShowBackingValue.Never, ConnectionType.Override)]

@@ -5,6 +5,7 @@ namespace Visualization
 {
     public abstract class BaseConditionNode : Node,IBelongToVisualization
     {
+        [Input]
         public ConditionPort ConditionPort;
         public abstract string NodeName { get; }
         protected abstract bool OnCondition();

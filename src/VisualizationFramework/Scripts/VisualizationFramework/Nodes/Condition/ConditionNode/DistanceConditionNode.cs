@@ -9,7 +9,6 @@ namespace Visualization
     {
         private DistanceCondition _distanceCondition;
         public override string NodeName => "距离判断";
-        protected override bool TakeNot => takeNot;
 
         public bool takeNot;
         public string gameObjectPath;

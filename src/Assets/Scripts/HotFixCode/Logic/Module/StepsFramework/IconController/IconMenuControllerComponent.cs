@@ -1,6 +1,5 @@
 using Cysharp.Threading.Tasks;
 using VallezaFramework;
-using VallezaFramework.NodeRepeater;
 using Microsoft.MixedReality.Toolkit.Utilities.Solvers;
 using Microsoft.MixedReality.Toolkit.UI;
 using System;
