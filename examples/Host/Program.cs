@@ -28,7 +28,7 @@ namespace Host
   click <x> <y> [right]      move the mouse to screen x,y and click
   show|hide <Window>         show or hide a window (ModelSelect, Login, ...)
   call <field>.<method> [args]  a published listener call, e.g. call intercom.ShowPhone 119
-  tree [obj] | text <obj>    print the hierarchy / a text
+  tree [obj] | text <obj> | pose <obj>   print the hierarchy / a text / a position, rotation and scale
   quit";
 
         public static void Main()
@@ -107,6 +107,10 @@ namespace Host
                 case "call": Call(arg, args.Skip(2).ToArray()); Engine.Step(); break;
                 case "tree": Print(arg == null ? null : SceneKit.Find(arg).transform, 0); break;
                 case "text": Console.WriteLine(Text(SceneKit.Find(arg))); break;
+                case "pose":
+                    Transform pose = SceneKit.Find(arg).transform;
+                    Console.WriteLine($"position {pose.position} euler {pose.eulerAngles} scale {pose.localScale}");
+                    break;
                 default: Console.WriteLine("unknown command; " + Help); break;
             }
         }

@@ -136,57 +136,50 @@ namespace XNode
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             foreach (var field in types.SelectMany(t => t.GetFields(flags)))
             {
-                var input = field.GetCustomAttribute<InputAttribute>();
-                var output = field.GetCustomAttribute<OutputAttribute>();
-                if (input == null && output == null) continue;
-                if (input != null && output != null)
-                {
-                    Debug.LogError("Field " + field.Name + " of " + GetType().Name + " cannot be both input and output.");
-                    continue;
-                }
-                if (input != null ? input.dynamicPortList : output.dynamicPortList) continue;
-                if (_ports.Any(p => p.fieldName == field.Name)) continue;
-                _ports.Add(input != null
-                    ? new NodePort(field.Name, field.FieldType, NodePort.IO.Input, input.connectionType, input.typeConstraint, false, this)
-                    : new NodePort(field.Name, field.FieldType, NodePort.IO.Output, output.connectionType, output.typeConstraint, false, this));
+                var port = field.GetCustomAttribute<PortAttribute>();
+                if (port == null || port.dynamicPortList || _ports.Any(p => p.fieldName == field.Name)) continue;
+                _ports.Add(new NodePort(field.Name, field.FieldType, port is InputAttribute ? NodePort.IO.Input : NodePort.IO.Output,
+                    port.connectionType, port.typeConstraint, false, this));
             }
         }
 
-        [AttributeUsage(AttributeTargets.Field)]
-        public class InputAttribute : Attribute
+        /// <summary>What [Input] and [Output] fields say about their port.</summary>
+        public abstract class PortAttribute : Attribute
         {
             public ShowBackingValue backingValue;
             public ConnectionType connectionType;
             public TypeConstraint typeConstraint;
             public bool dynamicPortList;
 
+            protected PortAttribute(ShowBackingValue backingValue, ConnectionType connectionType,
+                TypeConstraint typeConstraint, bool dynamicPortList)
+            {
+                this.backingValue = backingValue;
+                this.connectionType = connectionType;
+                this.typeConstraint = typeConstraint;
+                this.dynamicPortList = dynamicPortList;
+            }
+        }
+
+        [AttributeUsage(AttributeTargets.Field)]
+        public class InputAttribute : PortAttribute
+        {
             public InputAttribute(ShowBackingValue backingValue = ShowBackingValue.Unconnected,
                 ConnectionType connectionType = ConnectionType.Multiple,
                 TypeConstraint typeConstraint = TypeConstraint.None, bool dynamicPortList = false)
+                : base(backingValue, connectionType, typeConstraint, dynamicPortList)
             {
-                this.backingValue = backingValue;
-                this.connectionType = connectionType;
-                this.typeConstraint = typeConstraint;
-                this.dynamicPortList = dynamicPortList;
             }
         }
 
         [AttributeUsage(AttributeTargets.Field)]
-        public class OutputAttribute : Attribute
+        public class OutputAttribute : PortAttribute
         {
-            public ShowBackingValue backingValue;
-            public ConnectionType connectionType;
-            public TypeConstraint typeConstraint;
-            public bool dynamicPortList;
-
             public OutputAttribute(ShowBackingValue backingValue = ShowBackingValue.Unconnected,
                 ConnectionType connectionType = ConnectionType.Multiple,
                 TypeConstraint typeConstraint = TypeConstraint.None, bool dynamicPortList = false)
+                : base(backingValue, connectionType, typeConstraint, dynamicPortList)
             {
-                this.backingValue = backingValue;
-                this.connectionType = connectionType;
-                this.typeConstraint = typeConstraint;
-                this.dynamicPortList = dynamicPortList;
             }
         }
 

@@ -122,8 +122,7 @@ namespace Visualization
                 sequence.Append(action);
             }
 
-            sequence.Append(ActionKit.Callback(() => CurrentStateMachine.Status = ExecuteStatus.Finished));
-            return sequence;
+            return ActionKit.Sequence().Append(sequence).Append(ActionKit.Callback(() => CurrentStateMachine.Status = ExecuteStatus.Finished));
         }
 
         protected virtual ISequence GetExitSequence()

@@ -74,9 +74,9 @@ namespace Visualization
                     {
                         case RotationType.EulerAngle:
                             var quaternion = Quaternion.Euler(incrementAngle);
-                            return transform.DORotateQuaternion(transform.rotation * quaternion, time);
+                            return transform.DORotateQuaternion(quaternion * transform.rotation, time);
                         case RotationType.Quaternion:
-                            return transform.DORotateQuaternion(transform.rotation * incrementRotation, time);
+                            return transform.DORotateQuaternion(incrementRotation * transform.rotation, time);
                     }
 
                     break;
