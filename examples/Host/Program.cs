@@ -27,6 +27,7 @@ namespace Host
   key <KeyCode>              press a key for one frame
   click <x> <y> [right]      move the mouse to screen x,y and click
   show|hide <Window>         show or hide a window (ModelSelect, Login, ...)
+  type <obj> <text>          type into an input field (UI/Login/Account, UI/Login/Password)
   call <field>.<method> [args]  a published listener call, e.g. call intercom.ShowPhone 119
   tree [obj] | text <obj> | pose <obj>   print the hierarchy / a text / a position, rotation and scale
   quit";
@@ -104,6 +105,7 @@ namespace Host
                     if (args[0] == "show") window.ShowThisView(); else window.HideThisView();
                     Engine.Step();
                     break;
+                case "type": Get<TMP_InputField>(arg).text = string.Join(" ", args.Skip(2)); break;
                 case "call": Call(arg, args.Skip(2).ToArray()); Engine.Step(); break;
                 case "tree": Print(arg == null ? null : SceneKit.Find(arg).transform, 0); break;
                 case "text": Console.WriteLine(Text(SceneKit.Find(arg))); break;
@@ -111,6 +113,7 @@ namespace Host
                     Transform pose = SceneKit.Find(arg).transform;
                     Console.WriteLine($"position {pose.position} euler {pose.eulerAngles} scale {pose.localScale}");
                     break;
+                case "help": Console.WriteLine(Help); break;
                 default: Console.WriteLine("unknown command; " + Help); break;
             }
         }
