@@ -21,12 +21,5 @@ namespace QFramework
         {
             return _cache.Count > 0 ? _cache.Pop() : _factory();
         }
-
-        public bool Recycle(T obj)
-        {
-            _reset?.Invoke(obj);
-            _cache.Push(obj);
-            return true;
-        }
     }
 }

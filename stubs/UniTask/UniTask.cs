@@ -16,8 +16,6 @@ namespace Cysharp.Threading.Tasks
             _promise = promise;
         }
 
-        public static UniTask CompletedTask => default;
-
         public static UniTask<T> FromResult<T>(T value)
         {
             return new UniTask<T>(value);
@@ -38,12 +36,6 @@ namespace Cysharp.Threading.Tasks
 
         /// <summary>Completes on the next frame.</summary>
         public static UniTask NextFrame()
-        {
-            return Delay(TimeSpan.Zero);
-        }
-
-        /// <summary>Completes on the next frame.</summary>
-        public static UniTask Yield()
         {
             return Delay(TimeSpan.Zero);
         }

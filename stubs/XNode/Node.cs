@@ -27,8 +27,6 @@ namespace XNode
 
         public IEnumerable<NodePort> Inputs => Ports.Where(p => p.IsInput).ToArray();
         public IEnumerable<NodePort> Outputs => Ports.Where(p => p.IsOutput).ToArray();
-        public IEnumerable<NodePort> DynamicPorts => Ports.Where(p => p.IsDynamic).ToArray();
-        public IEnumerable<NodePort> DynamicInputs => Ports.Where(p => p.IsDynamic && p.IsInput).ToArray();
         public IEnumerable<NodePort> DynamicOutputs => Ports.Where(p => p.IsDynamic && p.IsOutput).ToArray();
 
         protected virtual void Init() { }

@@ -24,12 +24,6 @@ namespace XNode
             return node;
         }
 
-        public virtual void RemoveNode(Node node)
-        {
-            node.ClearConnections();
-            nodes.Remove(node);
-        }
-
         public virtual void Clear()
         {
             foreach (var node in nodes.ToArray())

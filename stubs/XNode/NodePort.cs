@@ -32,10 +32,8 @@ namespace XNode
         public Node.ConnectionType connectionType { get; }
         public Node.TypeConstraint typeConstraint { get; }
         public bool IsDynamic { get; }
-        public bool IsStatic => !IsDynamic;
         public bool IsInput => direction == IO.Input;
         public bool IsOutput => direction == IO.Output;
-        public int ConnectionCount => _connections.Count;
         public bool IsConnected => _connections.Count != 0;
 
         /// <summary>The first connected port, or null.</summary>
@@ -44,11 +42,6 @@ namespace XNode
         public List<NodePort> GetConnections()
         {
             return _connections.ToList();
-        }
-
-        public NodePort GetConnection(int i)
-        {
-            return i >= 0 && i < _connections.Count ? _connections[i] : null;
         }
 
         public bool IsConnectedTo(NodePort port)
@@ -91,18 +84,6 @@ namespace XNode
             {
                 Disconnect(port);
             }
-        }
-
-        /// <summary>This output's value, as its node gives it.</summary>
-        public object GetOutputValue()
-        {
-            return IsInput ? null : node.GetValue(this);
-        }
-
-        /// <summary>The value of the first output connected to this input.</summary>
-        public object GetInputValue()
-        {
-            return Connection?.GetOutputValue();
         }
     }
 }

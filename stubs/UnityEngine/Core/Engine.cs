@@ -264,8 +264,6 @@ namespace UnityEngine
             return roots;
         }
 
-        internal static int RootIndex(Transform t) => SceneRoots(t.m_GameObject.m_DontDestroyOnLoad).IndexOf(t.m_GameObject);
-
         internal static IEnumerable<Object> FindObjects(Type type)
         {
             foreach (GameObject go in gameObjects.ToArray())

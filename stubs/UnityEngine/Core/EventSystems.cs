@@ -36,7 +36,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         internal static readonly List<EventSystem> s_Systems = new List<EventSystem>();
-        private GameObject m_CurrentSelected;
 
         /// <summary>The last enabled EventSystem.</summary>
         public static EventSystem current
@@ -49,10 +48,6 @@ namespace UnityEngine.EventSystems
                 s_Systems.Add(value);
             }
         }
-
-        public GameObject currentSelectedGameObject => m_CurrentSelected;
-
-        public void SetSelectedGameObject(GameObject selected) => m_CurrentSelected = selected;
 
         /// <summary>True while a pointer Enter was delivered (Engine.Pointer) to a live object and no Exit yet.</summary>
         public bool IsPointerOverGameObject() => Engine.IsPointerOverUI();

@@ -6,24 +6,15 @@ namespace UnityEngine
     public static class Time
     {
         internal static double s_Time;
-        internal static double s_UnscaledTime;
 
         public static float time => (float)s_Time;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => (float)s_UnscaledTime;
-        public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        /// <summary>Engine time without scaling (deterministic: advances with the Steps, not the wall clock).</summary>
-        public static float realtimeSinceStartup => (float)s_UnscaledTime;
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
-            s_UnscaledTime += dt;
             s_Time += deltaTime;
             frameCount++;
         }
@@ -31,9 +22,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_Time = 0;
-            s_UnscaledTime = 0;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -54,8 +43,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
 
         internal static void SetHeld(KeyCode key, bool isHeld)
         {

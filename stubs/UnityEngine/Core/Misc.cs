@@ -35,8 +35,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, Text(message));
         public static void LogError(object message) => Write(LogType.Error, Text(message));
         public static void LogError(object message, Object context) => Write(LogType.Error, Text(message));
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 
         public static void LogException(Exception exception)
         {
@@ -105,7 +103,6 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
         public static bool isPlaying => true;
 
         public static RuntimePlatform platform =>
@@ -218,15 +215,6 @@ namespace UnityEngine
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
     }
 }
 
@@ -242,8 +230,6 @@ namespace UnityEngine.SceneManagement
         internal static Scene DontDestroy => new Scene(-1);
 
         public string name => m_Handle == 1 ? "Main" : m_Handle == -1 ? "DontDestroyOnLoad" : null;
-
-        public bool IsValid() => m_Handle != 0;
 
         /// <summary>The scene's root objects in creation order, inactive ones included.</summary>
         public GameObject[] GetRootGameObjects() => m_Handle == 0 ? new GameObject[0] : Engine.SceneRoots(m_Handle == -1).ToArray();

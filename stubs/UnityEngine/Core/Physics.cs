@@ -49,17 +49,6 @@ namespace UnityEngine
             Vector3 origin = t.position + t.rotation * (dir * nearClipPlane);
             return new Ray(origin, t.rotation * dir);
         }
-
-        /// <summary>Pixel coordinates of a world point; z is the distance along the camera's forward axis.</summary>
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Transform t = transform;
-            Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
-            float z = Math.Abs(local.z) < 1E-7f ? 1E-7f : local.z;
-            float sx = local.x / (z * TanHalfFov * aspect);
-            float sy = local.y / (z * TanHalfFov);
-            return new Vector3((sx + 1f) * 0.5f * pixelWidth, (sy + 1f) * 0.5f * pixelHeight, local.z);
-        }
     }
 
     public class Collider : Component

@@ -89,8 +89,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => m_Children[index];
 
-        public int GetSiblingIndex() => m_Parent == null ? Engine.RootIndex(this) : m_Parent.m_Children.IndexOf(this);
-
         internal bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.m_Parent)
@@ -171,8 +169,6 @@ namespace UnityEngine
             return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
         /// <summary>Finds a child by name or "a/b" path (inactive children included).</summary>
         public Transform Find(string n)
         {
@@ -220,19 +216,6 @@ namespace UnityEngine
 
         /// <summary>The rectangle in local space around the pivot (anchors are always the parent's centre here).</summary>
         public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
-
-        /// <summary>The pivot's position relative to the centre of the parent's rect.</summary>
-        public Vector2 anchoredPosition
-        {
-            get => (Vector2)localPosition - ParentCenter;
-            set
-            {
-                Vector2 p = ParentCenter + value;
-                localPosition = new Vector3(p.x, p.y, localPosition.z);
-            }
-        }
-
-        private Vector2 ParentCenter => m_Parent is RectTransform p ? p.rect.center : Vector2.zero;
 
         internal void CopyRect(RectTransform source)
         {

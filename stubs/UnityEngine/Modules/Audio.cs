@@ -58,8 +58,6 @@ namespace UnityEngine
 
         public float pitch { get; set; } = 1f;
 
-        public bool mute { get; set; }
-
         public bool isPlaying => !m_Paused && m_Playbacks.Count > 0;
 
         /// <summary>Playback position of the clip in seconds.</summary>

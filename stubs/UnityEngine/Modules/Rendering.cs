@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (rendering): Renderer, MeshRenderer, Material, Texture, Texture2D, Sprite, Font.
+// Stand-in for Unity's UnityEngine (rendering): Renderer, MeshRenderer, Material, Texture, Texture2D, Sprite.
 // Nothing is drawn; these hold what scripts set and read (material colour, sprites, enabled).
 using System;
 
@@ -31,12 +31,6 @@ namespace UnityEngine
         {
             get => m_Enabled;
             set => m_Enabled = value;
-        }
-
-        public Material sharedMaterial
-        {
-            get => m_Material;
-            set => m_Material = value;
         }
 
         /// <summary>This renderer's own material: the shared one is copied the first time it is asked for.</summary>
@@ -96,18 +90,6 @@ namespace UnityEngine
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height)
             };
-        }
-    }
-
-    public class Font : Object
-    {
-        public Font()
-        {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
         }
     }
 }

@@ -25,22 +25,12 @@ namespace UnityEngine.UI
             set => m_Text = value ?? "";
         }
 
-        public Font font { get; set; }
-
         public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        private float m_FillAmount = 1f;
-
         public Sprite sprite { get; set; }
-
-        public float fillAmount
-        {
-            get => m_FillAmount;
-            set => m_FillAmount = Mathf.Clamp01(value);
-        }
     }
 
     public static class LayoutRebuilder
