@@ -64,7 +64,6 @@ namespace Host
             foreach (string valve in new[] { "fam_peij_177", "fam_peij_177-1", "fam_peij_177-2" })
             {
                 GameObject go = Entity(valve, famxl, typeof(MeshOutline), typeof(Interactable), typeof(BoundingBox), typeof(BoxCollider));
-                go.name = valve + "";
                 go.transform.localPosition = new Vector3(0, 0.44f, 0);
                 Interactable interactable = go.GetComponent<Interactable>();
                 interactable.InteractableEvents.Clear();

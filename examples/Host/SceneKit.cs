@@ -63,7 +63,6 @@ namespace Host
                 "btn" => new[] { typeof(Interactable), typeof(PressableButtonHoloLens2), typeof(BoxCollider) },
                 "text" => new[] { typeof(Text) },
                 "tmp" => new[] { typeof(TextMeshProUGUI) },
-                "tmp3d" => new[] { typeof(TextMeshPro) },
                 "input" => new[] { typeof(TMP_InputField) },
                 "trigger" => new[] { typeof(Interactable), typeof(BoxCollider) },
                 "audio" => new[] { typeof(AudioSource) },
