@@ -14,8 +14,6 @@ namespace TMPro
             get => m_Text;
             set => m_Text = value ?? "";
         }
-
-        public float fontSize { get; set; } = 36f;
     }
 
     /// <summary>Text in world space.</summary>

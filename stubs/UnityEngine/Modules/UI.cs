@@ -24,8 +24,6 @@ namespace UnityEngine.UI
             get => m_Text;
             set => m_Text = value ?? "";
         }
-
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
