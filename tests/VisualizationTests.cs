@@ -159,7 +159,7 @@ namespace Tests
             Assert.Equal(NotStart, StateOf("Spin", "Demo").Status);
 
             Engine.SetKey(KeyCode.Space, true);
-            Engine.Run(1.1f);
+            Engine.Run(2.1f);
             Assert.Equal(Finished, StateOf("Spin", "Demo").Status);
             Assert.Equal(90f, Mathf.Round(cube.transform.eulerAngles.y));
         }

@@ -1,5 +1,5 @@
 // Host (the engine's part): builds the short node-graph example scene – a camera, a cube, and a graph that
-// CommonRegisterExample registers and starts.
+// SimpleRegisterExample loads as SimpleRegisterConfig, registers and starts.
 using UnityEngine;
 using Visualization;
 using Visualization.Example;
@@ -14,12 +14,13 @@ namespace Host
             Add("Main Camera", null, typeof(Camera)).tag = "MainCamera";
             GameObject cube = Add("Cube", null, typeof(BoxCollider));
             cube.transform.position = new Vector3(0, 0, 5);
-            Add("Example", null, typeof(CommonRegisterExample)).GetComponent<CommonRegisterExample>().visualizationConfig = Graph();
+            Engine.RegisterResource("SimpleRegisterConfig", Graph());
+            Add("Example", null, typeof(SimpleRegisterExample));
         }
 
         /// <summary>
         /// Start state "Rise" lifts the cube by 1 over 1 s; state "Spin" follows once it finished and Space is pressed,
-        /// turning the cube 90° about y; a left click on the cube logs a line.
+        /// turning the cube 90° about y and doubling its size; a left click on the cube logs a line.
         /// </summary>
         public static VisualizationGraph Graph()
         {
@@ -34,6 +35,7 @@ namespace Host
             Next(rise, spin);
             Link(spin, "Conditions", Node<KeyCodeConditionNode>(graph, node => { node.keyCode = KeyCode.Space; node.pressType = PressType.Click; }));
             Link(spin, "enterActions", Node<RotateIncrementActionNode>(graph, node => { node.gameObjectPath = "Cube"; node.incrementAngle = new Vector3(0, 90, 0); node.time = 1f; }));
+            Link(spin, "enterActions", Node<ScaleIncrementActionNode>(graph, node => { node.gameObjectPath = "Cube"; node.operatorType = OperatorType.Multiply; node.incrementScale = new Vector3(2, 2, 2); node.time = 1f; }));
 
             ObjEventNode click = Node<ObjEventNode>(graph, node => { node.gameObjectPath = "Cube"; node.objEventType = ObjEventType.OnClickedLeft; });
             Link(click, "actions", Node<LogInfoActionNode>(graph, node => node.Message = "立方体被点击"));

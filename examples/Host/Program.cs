@@ -1,6 +1,7 @@
 // Host (the engine's part): starts a scene, runs the frame loop and takes typed commands in place of the HoloLens wearer.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.MixedReality.Toolkit;
@@ -15,7 +16,7 @@ namespace Host
 {
     public static class Program
     {
-        private const string Help = @"commands:
+        private const string Help = @"Host [drill|graph] [script]: starts the scene (default drill), then takes commands from the script or standard input:
   scene drill|graph          start a fresh scene (drill: cloud server from HOLO_CLOUD_URL, default http://127.0.0.1:5080/)
   step [n] | wait <seconds>  run frames / engine time
   gaze <obj> on|off          gaze at an Interactable (obj: entity name or full path such as UI/ModelSelect/Offline)
@@ -26,20 +27,29 @@ namespace Host
   qr <content>               a QR code seen in front of the wearer
   key <KeyCode>              press a key for one frame
   click <x> <y> [right]      move the mouse to screen x,y and click
-  show|hide <Window>         show or hide a window (ModelSelect, Login, ...)
+  show|hide <Window>         show or hide a window (ModelSelect, Login, ...);  windows: the windows shown
   type <obj> <text>          type into an input field (UI/Login/Account, UI/Login/Password)
   call <field>.<method> [args]  a published listener call, e.g. call intercom.ShowPhone 119
   tree [obj] | text <obj> | pose <obj>   print the hierarchy / a text / a position, rotation and scale
   quit";
 
-        public static void Main()
+        /// <summary>Host [drill|graph] [script]: starts the scene, then reads commands from the script or standard input.</summary>
+        public static void Main(string[] args)
         {
             Console.WriteLine(Help);
+            Execute(new[] { "scene", args.Length > 0 ? args[0] : "drill" });
+            Run(args.Length > 1 ? new StreamReader(args[1]) : Console.In, args.Length > 1);
+        }
+
+        /// <summary>Executes one command per line until quit, the end of the input or Application.Quit.</summary>
+        public static void Run(TextReader input, bool echo)
+        {
             string line;
-            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
             {
-                string[] args = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                if (args.Length == 0 || args[0].StartsWith("#")) continue;
+                string[] args = line.Split('#')[0].Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (args.Length == 0) continue;
+                if (echo) Console.WriteLine("> " + line);
                 if (args[0] == "quit") break;
                 try
                 {
@@ -104,6 +114,10 @@ namespace Host
                     BaseWindow window = DataFrameComponent.Hierarchy_GetAllObjectsInScene<BaseWindow>().First(w => w.GetType().Name == arg);
                     if (args[0] == "show") window.ShowThisView(); else window.HideThisView();
                     Engine.Step();
+                    break;
+                case "windows":
+                    Console.WriteLine("shown: " + string.Join(" ", DataFrameComponent.Hierarchy_GetAllObjectsInScene<BaseWindow>()
+                        .Where(w => w.gameObject.activeInHierarchy).Select(w => w.GetType().Name)));
                     break;
                 case "type": Get<TMP_InputField>(arg).text = string.Join(" ", args.Skip(2)); break;
                 case "call": Call(arg, args.Skip(2).ToArray()); Engine.Step(); break;
