@@ -289,7 +289,6 @@ namespace Tests
 
             intercom.ShowTexContent(ShowImgType.阀门, "关闭阀门", null);
             Assert.True(Shown("UI/Intercom/ShowImgTex"));
-            Assert.NotNull(Get<Image>("UI/Intercom/ShowImgTex/ShowImg").sprite);
             Engine.Run(1f);
             Assert.Equal("关闭阀门", Get<Text>("UI/Intercom/ShowImgTex/ShowTex").text);
             intercom.ShowTimeOrScore("用时 05:00");

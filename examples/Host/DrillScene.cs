@@ -39,10 +39,6 @@ namespace Host
             {
                 Engine.RegisterResource(name, Clip(name, seconds));
             }
-            foreach (string name in Enum.GetNames(typeof(ShowImgType)))
-            {
-                Engine.RegisterResource("textures/" + name, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
-            }
 
             BuildEnv();
             BuildHandMenus();

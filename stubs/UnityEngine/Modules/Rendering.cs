@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (rendering): Renderer, MeshRenderer, Material, Texture, Texture2D, Sprite.
+// Stand-in for Unity's UnityEngine (rendering): Renderer, MeshRenderer, Material, Sprite.
 // Nothing is drawn; these hold what scripts set and read (material colour, sprites, enabled).
 using System;
 
@@ -55,41 +55,8 @@ namespace UnityEngine
     {
     }
 
-    public class Texture : Object
-    {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-    }
-
+    /// <summary>An image asset; the drill's art is not shipped, so none is loaded.</summary>
     public sealed class Sprite : Object
     {
-        private Sprite()
-        {
-        }
-
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        /// <summary>A sprite showing `rect` of `texture`; the pivot is given in 0..1 of the rect, as in Unity.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite
-            {
-                name = texture != null ? texture.name : "",
-                texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height)
-            };
-        }
     }
 }
