@@ -38,11 +38,12 @@ namespace Host
         {
             Console.WriteLine(Help);
             Execute(new[] { "scene", args.Length > 0 ? args[0] : "drill" });
-            Run(args.Length > 1 ? new StreamReader(args[1]) : Console.In, args.Length > 1);
+            using TextReader input = args.Length > 1 ? new StreamReader(args[1]) : Console.In;
+            Run(input, args.Length > 1);
         }
 
         /// <summary>Executes one command per line until quit, the end of the input or Application.Quit.</summary>
-        public static void Run(TextReader input, bool echo)
+        private static void Run(TextReader input, bool echo)
         {
             string line;
             while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
