@@ -342,15 +342,24 @@ namespace Tests
         [InlineData(LessThan, 3f, false, true)]
         [InlineData(LessThanOrEqual, 1f, false, false)]
         [InlineData(LessThanOrEqual, 1f, true, true)]
-        public void DistanceOperatorsAndTakeNot(RelationalOperatorType op, float value, bool takeNot, bool holds)
+        [InlineData(Equal, 0f, false, true, 1f)]
+        [InlineData(Equal, 0f, false, false, 11f)]
+        public void DistanceOperatorsAndTakeNot(RelationalOperatorType op, float value, bool takeNot, bool holds, float? targetLocalX = null)
         {
             Reset();
-            AddObject("A");
-            AddObject("B").transform.position = Vector3.up * 2;
+            GameObject parent = AddObject("P");
+            parent.transform.position = Vector3.right * 10;
+            Add("A", parent.transform).transform.localPosition = Vector3.right;
+            AddObject("B").transform.position = new Vector3(11, 2, 0);
             Assert.Equal(holds, GatedStateStarts<DistanceConditionNode>(node =>
             {
-                node.gameObjectPath = "A";
+                node.gameObjectPath = "P/A";
                 node.targetPath = "B";
+                if (targetLocalX is float x)
+                {
+                    node.distanceType = DistanceType.LocalPosition;
+                    node.targetLocalPosition = Vector3.right * x;
+                }
                 node.relationalOperatorType = op;
                 node.distanceValue = value;
                 node.takeNot = takeNot;

@@ -92,7 +92,7 @@ namespace Visualization
                     Target.transform.position),
                 DistanceType.WorldPosition => IsDistanceSatisfy(RelationalOperatorType, Origin.transform.position,
                     TargetWorldPosition),
-                DistanceType.LocalPosition => IsDistanceSatisfy(RelationalOperatorType, Origin.transform.position,
+                DistanceType.LocalPosition => IsDistanceSatisfy(RelationalOperatorType, Origin.transform.localPosition,
                     TargetLocalPosition),
                 _ => false
             };
