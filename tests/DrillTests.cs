@@ -186,6 +186,7 @@ namespace Tests
             StepControllerSceneComponent steps = Get<StepControllerSceneComponent>("SceneComponents/StepController");
             Assert.Equal(new[] { 23f, 25f, 25f, 25f }, steps.scoreList);
             Assert.Equal(98f, ListenerFrameComponent.Instance.stepControllerSceneComponent.GetTotalScore());
+            Assert.Empty(Errors());
 
             ListenerFrameComponent.Instance.report.SetEndText("成绩：98");
             Assert.Equal("成绩：98", Get<Text>("UI/Report/Background/endText").text);
@@ -412,6 +413,21 @@ namespace Tests
             Tap("UI/ScanQRCodeTips/Return");
             Assert.True(Shown("UI/ModelSelect"));
             Assert.False(Shown("UI/ScanQRCodeTips"));
+            Wearer.SeeQRCode("D106", Vector3.zero, Quaternion.identity);
+            Engine.Run(1f);
+            Assert.True(Shown("UI/ModelSelect"));
+            Assert.False(Shown("UI/NormalRun"));
+        }
+
+        [Fact]
+        public void D11_AManagerIsMadeWhenTheSceneHasNone()
+        {
+            Reset();
+            DrillScene.Build();
+            Object.DestroyImmediate(Obj("MixedRealitySceneContent/QRCodesManager"));
+            Engine.Run(0.1f);
+            Assert.Single(Object.FindObjectsOfType<ScanQRCodeSceneComponent>());
+            Assert.NotNull(QRCodesManager.Instance);
         }
 
         [Fact]

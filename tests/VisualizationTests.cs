@@ -243,12 +243,14 @@ namespace Tests
             GameObject lamp = Entity("Lamp", null);
             GameObject tip = Entity("HintText", null, typeof(Text));
             GameObject textMesh = AddObject("Tmp", typeof(TextMeshPro));
+            GameObject canvasText = AddObject("TmpUi", typeof(TextMeshProUGUI));
             tip.SetActive(false);
             StartFrameworkRoot();
             var (graph, start) = NewStateMachineGraph();
             EnterAction<ActiveActionNode>(graph, start, node => node.activeObjects.Add(new ActiveObject { entityName = "Lamp", activeType = ActiveType.Hide }));
             EnterAction<ChangeMaterialColorActionNode>(graph, start, node => { node.gameObjectPath = "Box"; node.color = Color.red; });
             EnterAction<UpdateTextActionNode>(graph, start, node => { node.gameObjectPath = "Tmp"; node.textContent = "hi"; });
+            EnterAction<UpdateTextActionNode>(graph, start, node => { node.gameObjectPath = "TmpUi"; node.textContent = "ui"; });
             EnterAction<ScaleActionNode>(graph, start, node => { node.gameObjectPath = "Box"; node.targetPoint = Vector3.one * 2; });
             EnterAction<ShowTipActionNode>(graph, start, node => { node.isShow = true; node.content = "tip"; });
             EnterAction<MoveActionNode>(graph, start, node => { node.entityName = "Box"; node.targetPoint = Vector3.one; });
@@ -257,6 +259,7 @@ namespace Tests
             Assert.False(lamp.activeSelf);
             Assert.Equal(Color.red, box.GetComponent<Renderer>().material.color);
             Assert.Equal("hi", textMesh.GetComponent<TextMeshPro>().text);
+            Assert.Equal("ui", canvasText.GetComponent<TextMeshProUGUI>().text);
             Assert.True(tip.activeSelf);
             Assert.Equal("tip", tip.GetComponent<Text>().text);
             Assert.Equal(Vector3.one, box.transform.position);
@@ -518,13 +521,15 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(false, 2, 2)]
-        [InlineData(true, 55, 60)]
-        public void GlobalEventWaitsUnlessAllowed(bool allowed, int min, int max)
+        [InlineData(false, 2, 2, TargetType.Global)]
+        [InlineData(true, 55, 60, TargetType.Global)]
+        [InlineData(false, 2, 2, TargetType.Custom)]
+        public void GlobalEventWaitsUnlessAllowed(bool allowed, int min, int max, TargetType target)
         {
             Reset();
+            AddObject("Holder");
             var graph = NewGraph();
-            var globalEvent = EventWithLog<GlobalEventNode>(graph, node => node.enableActionUnFinished = allowed);
+            var globalEvent = EventWithLog<GlobalEventNode>(graph, node => { node.enableActionUnFinished = allowed; node.targetType = target; node.gameObjectPath = "Holder"; });
             LinkTo<DelayActionNode>(graph, globalEvent, "actions", node => node.DelayTime = 0.5f);
             RegisterAndStart(graph, false);
             Engine.Run(1f);
@@ -641,10 +646,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MeshColliderWithTriggerOffIsNoLongerATrigger()
+        {
+            Reset();
+            MeshCollider mesh = AddObject("Box", typeof(MeshCollider)).GetComponent<MeshCollider>();
+            mesh.convex = mesh.isTrigger = true;
+            StartWithEnterAction<ColliderActionNode>(node => { node.gameObjectPath = "Box"; node.enableCollider = true; node.colliderType = ColliderType.MeshCollider; });
+            Engine.Step();
+            Assert.False(mesh.convex || mesh.isTrigger);
+        }
+
+        [Fact]
         public void AnimAndExtension()
         {
             Reset();
             Entity("Door", null).AddComponent<Animation>().AddClip(new AnimationClip { name = "open", length = 1f }, "open");
+            Entity("Lamp", null);
             StartFrameworkRoot();
             StartWithEnterAction<AnimActionNode>(node => { node.entityName = "Door"; node.animName = "open"; });
             Engine.Run(0.5f);
@@ -658,6 +675,12 @@ namespace Tests
             Assert.False(done);
             Engine.Run(0.2f);
             Assert.True(done);
+
+            int finished = 0;
+            ActionKit.Sequence().Anim("Door", "close").Anim("Lamp", "open").Anim("Gone", "open").StartCurrentScene(() => finished++);
+            Engine.Step();
+            Assert.Equal(1, finished);
+            Assert.Equal(3, Errors().Length);
         }
 
         [Theory]

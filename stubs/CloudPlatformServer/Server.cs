@@ -192,13 +192,11 @@ namespace CloudPlatformServer
 
         static string ToJson<T>(T value) => JsonSerializer.Serialize(value, Json);
 
-        // The client does not URL-encode (it only Regex.Unescape's), so values are percent-decoded but '+' stays '+'.
-        // Raw (unescaped) UTF-8 in the request line reaches RawUrl as Latin-1 chars; those are turned back into UTF-8.
+        // The client percent-encodes each value (Uri.EscapeDataString), so values are percent-decoded and '+' stays '+'.
         static Dictionary<string, string> Query(HttpListenerRequest req)
         {
             var result = new Dictionary<string, string>();
             string raw = req.RawUrl ?? "";
-            if (raw.Any(c => c >= 0x80) && raw.All(c => c <= 0xFF)) raw = Encoding.UTF8.GetString(Encoding.Latin1.GetBytes(raw));
             int qm = raw.IndexOf('?');
             if (qm < 0) return result;
             foreach (string part in raw.Substring(qm + 1).Split('&', StringSplitOptions.RemoveEmptyEntries))

@@ -58,7 +58,8 @@ public class ScanQRCodeSceneComponent : SceneComponent
         QRCodesManager qRCodesManager = GameObject.FindObjectOfType<QRCodesManager>();
         if (qRCodesManager == null)
         {
-            qRCodesManager = GameObject.Instantiate<GameObject>(this.gameObject, GameObject.Find("MixedRealitySceneContent").transform).AddComponent<QRCodesManager>();
+            qRCodesManager = new GameObject("QRCodesManager").AddComponent<QRCodesManager>();
+            qRCodesManager.transform.SetParent(GameObject.Find("MixedRealitySceneContent").transform);
         }
         qRCodesManager.gameObject.AddComponent<QRCodesVisualizer>();
         qRCodesManager.gameObject.GetComponent<QRCodesVisualizer>().qrCodePrefab = qrcode;

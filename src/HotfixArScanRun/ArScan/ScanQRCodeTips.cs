@@ -72,6 +72,7 @@ public class ScanQRCodeTips : BaseWindow, IQRCode
         ListenerFrameComponent.Instance.buttonAudioSceneComponent.PlayButtonUnpressAudio();
         await UniTask.Delay(TimeSpan.FromMilliseconds(245));
 
+        ListenerFrameComponent.Instance.scanQRCodeSceneComponent.StopQRTracking();
         HideThisView();
         ShowView(typeof(ModelSelect));
     }

@@ -146,7 +146,7 @@ namespace Visualization
                 $"没有状态机".LogError();
                 return false;
             }
-            return _fsmDic.Value.Keys.All(fsmName => RegisterAndStartFsm(fsmName, onStateChanged));
+            return _fsmDic.Value.Keys.Select(fsmName => RegisterAndStartFsm(fsmName, onStateChanged)).ToList().All(started => started);
         }
         
         

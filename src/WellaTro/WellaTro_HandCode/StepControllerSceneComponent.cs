@@ -104,6 +104,7 @@ public class StepControllerSceneComponent : SceneComponent
         action = Singleton<VisualizationExtensionManager>.Instance.GetAction(stepIndex.ToString());
         Singleton<VisualizationExtensionManager>.Instance.GetAndStart(stepIndex.ToString());
         yield return new WaitUntil(()=> action.Status == ActionStatus.Finished);
+        if (stepIndex == iconDescriptionList.Count) yield break;//最后的报告动作之后没有图标
         //播放结束后开始流光异彩
         clickCount = 0;
         if (iconDescriptionList[stepIndex].iconIndex > 0)

@@ -48,9 +48,12 @@ namespace Visualization
 
 		public void OnStart()
 		{
-			var go = EntityFrameComponent.Instance.GetEntity<Transform>(EntityName).gameObject;
+			var go = EntityFrameComponent.Instance.GetEntity<Transform>(EntityName)?.gameObject;
 			if (go == null)
+			{
+				this.Finish();
 				return;
+			}
 
 			go.Show();
 			Animation = go.GetComponent<Animation>();
@@ -74,11 +77,13 @@ namespace Visualization
 				else
 				{
 					$"找不到动画：{AnimName}，请检查！".LogError();
+					this.Finish();
 				}
 			}
 			else
 			{
 				$"物体：{EntityName}上未找到动画组件！".LogError();
+				this.Finish();
 			}
 		}
 

@@ -82,6 +82,7 @@ namespace Visualization
 							                          else
 							                          {
 								                          meshCollider.convex = false;
+								                          meshCollider.isTrigger = false;
 							                          }
 
 							                          break;

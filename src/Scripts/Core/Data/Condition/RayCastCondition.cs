@@ -42,7 +42,7 @@ namespace Visualization {
 
             Camera = string.IsNullOrEmpty(CameraPath)
                 ? Camera.main
-                : GameObjectFinder.FindObjectByFullPath(CameraPath, true).GetComponent<Camera>();
+                : GameObjectFinder.FindObjectByFullPath(CameraPath, true)?.GetComponent<Camera>();
 
             if (Camera == null) {
                 Debug.LogError($"{CameraPath}:找不到相机组件请检查");

@@ -115,8 +115,9 @@ namespace Visualization
                     }
                     ActionKit.OnUpdate.Register(() =>
                     {
-                        if (OnCondition())
+                        if (OnCondition() && (_isFinished || enableActionUnFinished))
                         {
+                            _isFinished = false;
                             var action = executeType == ExecuteType.Blocking
                                 ? ActionKit.Sequence()
                                 : ActionKit.Parallel();
@@ -129,7 +130,7 @@ namespace Visualization
                                 }
                             }
 
-                            action.StartCurrentScene();
+                            action.StartCurrentScene(() => _isFinished = true);
                         }
                     }).UnRegisterWhenGameObjectDestroyed(gameObj);
                     break;

@@ -57,7 +57,7 @@ namespace Visualization
         }
         public static Vector3 GetCurrentGameObjectForward()
         {
-            return Vector3.one;
+            return Vector3.forward;
         }
     }
 }

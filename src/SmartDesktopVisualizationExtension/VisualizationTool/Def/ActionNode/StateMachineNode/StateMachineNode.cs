@@ -57,8 +57,8 @@ namespace Visualization
         protected override List<ActionPort> EnterActions => enterActions;
 
         protected override List<ActionPort> UpdateActions => updateActions;
-        protected override List<ActionPort> FixedUpdateActions => updateActions;
-        protected override List<ActionPort> OnGUIActions => updateActions;
+        protected override List<ActionPort> FixedUpdateActions => fixedUpdateActions;
+        protected override List<ActionPort> OnGUIActions => onGUIActions;
 
 
         protected override List<ActionPort> ExitActions => exitActions;

@@ -9,7 +9,7 @@ public class CloudPlatform
 {
     public static async UniTask<string> SendRequest(string url, string requestJsonData)
     {
-        UnityWebRequest webRequest = new UnityWebRequest();
+        using UnityWebRequest webRequest = new UnityWebRequest();
         webRequest.SetRequestHeader("Content-Type", string.Format("{0};charset={1}", "application/json", "utf-8"));
         webRequest.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(requestJsonData));
         webRequest.method = "POST";
@@ -21,7 +21,7 @@ public class CloudPlatform
 
     public static async UniTask<string> SendRequest(string url, Dictionary<string, string> requestData)
     {
-        UnityWebRequest webRequest = new UnityWebRequest();
+        using UnityWebRequest webRequest = new UnityWebRequest();
         webRequest.SetRequestHeader("Content-Type", string.Format("{0};charset={1}", "application/json", "utf-8"));
         webRequest.method = "POST";
         webRequest.url = url + DictionaryToString(requestData);
@@ -67,7 +67,7 @@ public class CloudPlatform
             {
                 str += "&";
             }
-            str += item.Key + "=" + item.Value;
+            str += item.Key + "=" + Uri.EscapeDataString(item.Value);
         }
         string res = Regex.Unescape(str);
         return res;

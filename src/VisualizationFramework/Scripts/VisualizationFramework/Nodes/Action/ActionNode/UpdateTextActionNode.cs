@@ -12,7 +12,7 @@ namespace Visualization
     {
         private GameObject _uiObject;
         private Text _text;
-        private TextMeshPro _textMeshPro;
+        private TMP_Text _textMeshPro;
         public override string NodeName => "更新文本";
         public string gameObjectPath;
 
@@ -35,7 +35,7 @@ namespace Visualization
                 }
 
                 _text = _uiObject.GetComponent<Text>();
-                _textMeshPro = _uiObject.GetComponent<TextMeshPro>();
+                _textMeshPro = _uiObject.GetComponent<TMP_Text>();
                 if (_text != null)
                 {
                     _text.text = textContent;
