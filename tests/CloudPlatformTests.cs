@@ -112,7 +112,8 @@ namespace Tests
             Assert.Equal(("2", "25", "佩戴空气呼吸器", "48"), (step.stepnum, step.stepscore, step.stepdesc, step.totalScore));
             ListenerFrameComponent.Instance.cloudPlatformSceneComponent.ExpStep("3", "25", "关闭阀门 A&B=50%+1 \\", "73");
             Assert.True(Engine.RunUntil(() => server.StepsOf(RecordId).Count == 2, 10f));
-            Assert.Equal(("3", "关闭阀门 A&B=50%+1 \\", "73"), (server.StepsOf(RecordId)[1].stepnum, server.StepsOf(RecordId)[1].stepdesc, server.StepsOf(RecordId)[1].totalScore));
+            step = server.StepsOf(RecordId)[1];
+            Assert.Equal(("3", "关闭阀门 A&B=50%+1 \\", "73"), (step.stepnum, step.stepdesc, step.totalScore));
             Assert.Empty(Errors());
         }
 
