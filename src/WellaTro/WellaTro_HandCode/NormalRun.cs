@@ -137,9 +137,9 @@ public class NormalRun : VallezaFramework.BaseWindow
 
     IEnumerator ShowText()
     {
-        AudioSource bigAudioTrans = _showText.transform.parent.GetComponent<AudioSource>();//放大的声音
+        AudioSource bigAudioSource = _showText.transform.parent.GetComponent<AudioSource>();//放大的声音
         AudioSource audioSource = _showText.GetComponent<AudioSource>();
-        AudioFrameComponent.Instance.PlayEffectAudio("打字", bigAudioTrans);
+        AudioFrameComponent.Instance.PlayEffectAudio("打字", bigAudioSource);
         AudioFrameComponent.Instance.PlayEffectAudio("00旁白", audioSource);
         string content = "\u2003\u2003丁二烯抽提装置炔烃闪蒸系统C4炔烃收集罐D106顶部管道法兰处发生泄漏，泄漏的炔烃不凝气因静电被引燃发生闪爆起火，被正在巡检的外操员发现。(点击确认按钮开始安全演练)";
         _showText.text = "";
@@ -155,7 +155,7 @@ public class NormalRun : VallezaFramework.BaseWindow
             _showText.text += content[i];
             yield return new WaitForSeconds(0.145f);
         }
-        AudioFrameComponent.Instance.StopEffectAudio(bigAudioTrans);
+        AudioFrameComponent.Instance.StopEffectAudio(bigAudioSource);
         DisPlayObj(true, _btn);
 
     }

@@ -6,11 +6,7 @@ namespace Visualization
 {
 	public class AnimAction : IAction
 	{
-		static SimpleObjectPool<AnimAction> _simpleObjectPool = new SimpleObjectPool<AnimAction>(() =>
-		{
-			var action = new AnimAction();
-			return action;
-		});
+		static SimpleObjectPool<AnimAction> _simpleObjectPool = new SimpleObjectPool<AnimAction>(() => new AnimAction());
 
 		string EntityName { get; set; }
 		string AnimName   { get; set; }

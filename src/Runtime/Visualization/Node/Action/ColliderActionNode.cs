@@ -95,26 +95,26 @@ namespace Visualization
 		{
 			Collider AddColliderOfType(ColliderType targetType)
 			{
-				Collider GetCollider = null;
+				Collider collider = null;
 				switch (targetType)
 				{
 					case ColliderType.MeshCollider:
-						GetCollider = obj.AddComponent<MeshCollider>();
+						collider = obj.AddComponent<MeshCollider>();
 						break;
 					case ColliderType.BoxCollider:
-						GetCollider = obj.AddComponent<BoxCollider>();
+						collider = obj.AddComponent<BoxCollider>();
 						break;
 					case ColliderType.SphereCollider:
-						GetCollider = obj.AddComponent<SphereCollider>();
+						collider = obj.AddComponent<SphereCollider>();
 						break;
 					case ColliderType.CapsuleCollider:
-						GetCollider = obj.AddComponent<CapsuleCollider>();
+						collider = obj.AddComponent<CapsuleCollider>();
 						break;
 					default:
 						throw new ArgumentOutOfRangeException(nameof(type), type, null);
 				}
 
-				return GetCollider;
+				return collider;
 			}
 
 			bool IsCorrectColliderType(Collider collider, ColliderType targetType)

@@ -41,8 +41,7 @@ public class CloudPlatformSceneComponent : SceneComponent
     public async UniTask StartExperiment()
     {
         Debug.Log(resultData.result.userInfo.id);
-        string result = await CloudPlatform.StartExperiment(experimentUrl, itemID, resultData.result.userInfo.id);
-        recordId = result;
+        recordId = await CloudPlatform.StartExperiment(experimentUrl, itemID, resultData.result.userInfo.id);
         Debug.Log(recordId);
     }
 

@@ -79,8 +79,8 @@ namespace Visualization
                     if (!node.IsConnected) continue;
                     if (node.fieldName.Contains(nameof(LastStateMachine)))
                     {
-                        var belongToVisualization = node.Connection.node.As<BaseStateMachineNode>();
-                        var lastStateMachine = belongToVisualization.CurrentStateMachine;
+                        var lastStateMachineNode = node.Connection.node.As<BaseStateMachineNode>();
+                        var lastStateMachine = lastStateMachineNode.CurrentStateMachine;
                         _requirementConditions.Add(() => lastStateMachine.Status == ExecuteStatus.Finished);
                     }
                 }

@@ -32,18 +32,16 @@ public class CloudPlatform
     }
     public static async UniTask<string> StartExperiment(string experimentUrl, string itemID, string userId)
     {
-        string url = experimentUrl;
         Dictionary<string, string> parameter = new Dictionary<string, string>();
         //itemID作用：实验ID
         parameter.Add("itemID", itemID);
         parameter.Add("subID", "0");
         parameter.Add("userAutoid", userId);
         parameter.Add("key", "YOUR_PLATFORM_KEY");
-        return await SendRequest(url, parameter);
+        return await SendRequest(experimentUrl, parameter);
     }
     public static async UniTask<string> ExpStep(string expStepUrl, string recordId, string stepNum, string stepScore, string stepDesc, string totalScore)
     {
-        string url = expStepUrl;
         Dictionary<string, string> parameter = new Dictionary<string, string>();
         parameter.Add("recordid", recordId);
         parameter.Add("stepnum", stepNum);
@@ -52,7 +50,7 @@ public class CloudPlatform
         parameter.Add("totalScore", totalScore);
         parameter.Add("mode", "3");
         parameter.Add("type", "study");
-        return await SendRequest(url, parameter);
+        return await SendRequest(expStepUrl, parameter);
     }
     private static string DictionaryToString(Dictionary<string, string> parameter)
     {
@@ -69,8 +67,7 @@ public class CloudPlatform
             }
             str += item.Key + "=" + Uri.EscapeDataString(item.Value);
         }
-        string res = Regex.Unescape(str);
-        return res;
+        return Regex.Unescape(str);
     }
 
 }

@@ -122,7 +122,7 @@ public class Intercom : BaseWindow
     private void SetIntercom(Role role, string content,string audioName)
     {
         ShowPart(1);
-        var temp = role switch
+        var dialogTemplate = role switch
         {
             Role.士兵 => _other_Dialog,
             Role.同伴 => _other_Dialog,
@@ -130,7 +130,7 @@ public class Intercom : BaseWindow
             Role.班长 => _bz_Dialog,
             _ => null,
         };
-        var dialog = Instantiate(temp, _content.transform);
+        var dialog = Instantiate(dialogTemplate, _content.transform);
         dialog.SetActive(true);
         dialog.transform.GetChild(1).GetComponent<Text>().text = role.ToString();
         dialog.transform.GetChild(2).GetChild(0).GetComponent<Text>().text = content;

@@ -110,12 +110,12 @@ public class Login : BaseWindow
         }
         DisPlayObj(false, _errorContent);
         waitMessage = true;
-        var temp = await CloudPlatformSceneComponent.instance.OnLogin(_account.text, _password.text);
+        var loginResult = await CloudPlatformSceneComponent.instance.OnLogin(_account.text, _password.text);
         waitMessage = false;
-        if (!bool.Parse(temp.success))
+        if (!bool.Parse(loginResult.success))
         {
             DisPlayObj(true, _errorContent);
-            _errorContent.text = temp.message;
+            _errorContent.text = loginResult.message;
         }
         else
         {

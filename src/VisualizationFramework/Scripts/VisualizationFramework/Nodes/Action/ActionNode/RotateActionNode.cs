@@ -23,24 +23,22 @@ namespace Visualization
 
         private void GetObjectAngles()
         {
-            Vector3 angle = (spaceType switch
+            targetAngle = spaceType switch
             {
                 SpaceType.World => GlobalKit.GetCurrentGameObjectWorldAngles(),
                 SpaceType.Local => GlobalKit.GetCurrentGameObjectLocalAngles(),
                 _ => Vector3.zero
-            });
-            targetAngle = angle;
+            };
         }
 
         private void GetObjectRotation()
         {
-            Quaternion rotation = (spaceType switch
+            targetRotation = spaceType switch
             {
                 SpaceType.World => GlobalKit.GetCurrentGameObjectWorldRotation(),
                 SpaceType.Local => GlobalKit.GetCurrentGameObjectLocalRotation(),
                 _ => Quaternion.identity
-            });
-            targetRotation = rotation;
+            };
         }
 
         protected override IAction GetAction()
