@@ -13,7 +13,7 @@ using static Tests.TestScene;
 
 namespace Tests
 {
-    /// <summary>D12: the Login window against the cloud platform server stand-in, started in-process.</summary>
+    /// <summary>The Login window against the cloud platform server stand-in, started in-process.</summary>
     public class CloudPlatformTests : IDisposable
     {
         private readonly Server server = new Server();

@@ -16,7 +16,7 @@ using static Tests.TestScene;
 
 namespace Tests
 {
-    /// <summary>The HoloLens drill (D1–D16) through the app's own windows and components on the host's drill scene.</summary>
+    /// <summary>The HoloLens drill through the app's own windows and components on the host's drill scene.</summary>
     public class DrillTests
     {
         private static Vector3 EnvPosition => Obj("Env").transform.position;
@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D1_StartUpShowsModelSelectAndHidesEnv()
+        public void StartUpShowsModelSelectAndHidesEnv()
         {
             Drill();
             Assert.True(Shown("UI/ModelSelect"));
@@ -77,7 +77,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D2_FocusSwapsImagesAndOfflinePlacesEnvFromDefaultPose()
+        public void FocusSwapsImagesAndOfflinePlacesEnvFromDefaultPose()
         {
             Drill();
             Wearer.Gaze(Get<Interactable>("UI/ModelSelect/Offline"), true);
@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D2_InKindPutsEnvUnderQRCodeAndAsksForAScanFirst()
+        public void InKindPutsEnvUnderQRCodeAndAsksForAScanFirst()
         {
             Drill();
             Tap("UI/ModelSelect/InKind");
@@ -114,7 +114,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D2_D3_ExitAsksThenSureSavesThePoseAndQuits()
+        public void ExitAsksThenSureSavesThePoseAndQuits()
         {
             IntroDone();
             Tap("UI/NormalRun/Background/Btn/Return");
@@ -132,7 +132,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D4_IntroIsTypedWithItsAudioThenButtonsAppear()
+        public void IntroIsTypedWithItsAudioThenButtonsAppear()
         {
             StartOffline();
             Text showText = Get<Text>("UI/NormalRun/Background/ShowText");
@@ -152,7 +152,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D4_ReturnGoesBackToModelSelectAndSavesThePose()
+        public void ReturnGoesBackToModelSelectAndSavesThePose()
         {
             IntroDone();
             Tap("UI/NormalRun/Background/Btn/Return");
@@ -161,7 +161,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D5_D9_DrillRunsEveryStepScoresItAndShowsTheReport()
+        public void DrillRunsEveryStepScoresItAndShowsTheReport()
         {
             StartOperation();
             Transform icon1 = Obj("1").transform;
@@ -200,7 +200,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D5_StepScoreNeverGoesBelowZero()
+        public void StepScoreNeverGoesBelowZero()
         {
             StartOperation();
             WaitStep(0);
@@ -214,7 +214,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D5_ValvesOpenOnlyInTheirOrderAndStopTaskHoldsTheStep()
+        public void ValvesOpenOnlyInTheirOrderAndStopTaskHoldsTheStep()
         {
             StartOperation();
             PressIcon(1);
@@ -234,7 +234,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D6_IconMenuFollowsThePalmWhileEnvIsShownAndIconsSwapOnFocus()
+        public void IconMenuFollowsThePalmWhileEnvIsShownAndIconsSwapOnFocus()
         {
             Drill();
             HandConstraintPalmUp palm = Get<HandConstraintPalmUp>("IconMenu");
@@ -258,7 +258,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D7_IntercomShowsDialogsPhoneTextAndScore()
+        public void IntercomShowsDialogsPhoneTextAndScore()
         {
             Drill();
             IntercomListener intercom = ListenerFrameComponent.Instance.intercom;
@@ -299,7 +299,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D8_BackToMainEndsTheDrillOrIsCancelled()
+        public void BackToMainEndsTheDrillOrIsCancelled()
         {
             StartOperation();
             Tap("UI/Intercom/End");
@@ -317,7 +317,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D9_ReportEventStopsTheTimerAndHidesIntercom()
+        public void ReportEventStopsTheTimerAndHidesIntercom()
         {
             StartOperation();
             ListenerFrameComponent.Instance.report.ShowThisViewEvent();
@@ -329,7 +329,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D10_EnvMoveButtonsMoveByFactorAndLongPressRepeatsUntilRelease()
+        public void EnvMoveButtonsMoveByFactorAndLongPressRepeatsUntilRelease()
         {
             StartOffline();
             HandConstraintPalmUp palm = Get<HandConstraintPalmUp>("HandMenu");
@@ -367,7 +367,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D10_PoseIsSavedAndLoadedPerModeWithEachModesDefaults()
+        public void PoseIsSavedAndLoadedPerModeWithEachModesDefaults()
         {
             IntroDone();
             Wearer.Palm(Get<HandConstraintPalmUp>("HandMenu"), true);
@@ -386,7 +386,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D11_FirstScanShowsQRCodeAndNormalRunLaterScansMoveIt()
+        public void FirstScanShowsQRCodeAndNormalRunLaterScansMoveIt()
         {
             Drill();
             Tap("UI/ModelSelect/InKind");
@@ -406,7 +406,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D11_ScanTipsReturnGoesBackToModelSelect()
+        public void ScanTipsReturnGoesBackToModelSelect()
         {
             Drill();
             Tap("UI/ModelSelect/InKind");
@@ -420,7 +420,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D11_AManagerIsMadeWhenTheSceneHasNone()
+        public void AManagerIsMadeWhenTheSceneHasNone()
         {
             Reset();
             DrillScene.Build();
@@ -431,7 +431,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D13_ButtonPressAndReleasePlayTheirClips()
+        public void ButtonPressAndReleasePlayTheirClips()
         {
             Drill();
             AudioSource effect = Obj("GameRoot").GetComponent<AudioSource>();
@@ -447,7 +447,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D14_ButtonAdaptationSizesTheButtonAndAssemblesTheTarget()
+        public void ButtonAdaptationSizesTheButtonAndAssemblesTheTarget()
         {
             Drill();
             ButtonAdaptationSceneComponent adaptation = SceneKit.Add("Adaptation", null, typeof(ButtonAdaptationSceneComponent)).GetComponent<ButtonAdaptationSceneComponent>();
@@ -483,7 +483,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D15_D16_OutlinesGetTheirWidthAndTheQRPrefabBecomesAHiddenEntity()
+        public void OutlinesGetTheirWidthAndTheQRPrefabBecomesAHiddenEntity()
         {
             Drill();
             Assert.Equal(0.005f, Get<MeshOutline>("dexcj").OutlineWidth);

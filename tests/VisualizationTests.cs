@@ -22,7 +22,7 @@ using static Visualization.RelationalOperatorType;
 
 namespace Tests
 {
-    /// <summary>The node-graph library: jobs V1–V8 and their rules.</summary>
+    /// <summary>The node-graph library: registering and running graphs, events, conditions and actions, and their rules.</summary>
     public class VisualizationTests
     {
         private static VisualizationManager Manager => VisualizationManager.Instance;
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void V1_GraphSceneRuns()
+        public void GraphSceneRuns()
         {
             Reset();
             GameObject cube = CubeInFrontOfCamera();
@@ -165,7 +165,7 @@ namespace Tests
         }
 
         [Fact]
-        public void V2_ExamplesAndFsmManagement()
+        public void ExamplesAndFsmManagement()
         {
             Reset();
             var simpleGraph = NewGraph();
@@ -193,7 +193,7 @@ namespace Tests
         }
 
         [Fact]
-        public void V3_EventsRunTheirActions()
+        public void EventsRunTheirActions()
         {
             Reset();
             CubeInFrontOfCamera();
@@ -215,7 +215,7 @@ namespace Tests
         [InlineData(ConditionType.Or, false, true)]
         [InlineData(ConditionType.All, true, false)]
         [InlineData(ConditionType.Or, true, true)]
-        public void V4_AllOrAnyConditions(ConditionType type, bool complex, bool enters)
+        public void AllOrAnyConditions(ConditionType type, bool complex, bool enters)
         {
             Reset();
             AddObject("Off").SetActive(false);
@@ -236,7 +236,7 @@ namespace Tests
         }
 
         [Fact]
-        public void V5_ObjectActions()
+        public void ObjectActions()
         {
             Reset();
             GameObject box = Entity("Box", null, typeof(MeshRenderer));
@@ -267,7 +267,7 @@ namespace Tests
         }
 
         [Fact]
-        public void V6_FlowActions()
+        public void FlowActions()
         {
             Reset();
             GameObject gate = AddObject("Gate");
@@ -299,7 +299,7 @@ namespace Tests
         [InlineData(false, Pause)]
         [InlineData(true, Pause, Resume)]
         [InlineData(false, Stop, Resume)]
-        public void V7_AudioActions(bool music, params ControlStatus[] then)
+        public void AudioActions(bool music, params ControlStatus[] then)
         {
             Reset();
             foreach (string clip in new[] { "bgm", "snd", "voc" })
@@ -321,7 +321,7 @@ namespace Tests
         }
 
         [Fact]
-        public void V8_StepActionsById()
+        public void StepActionsById()
         {
             Reset();
             var graph = NewGraph();
