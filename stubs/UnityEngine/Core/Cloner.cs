@@ -67,20 +67,20 @@ namespace UnityEngine
                 CopyFields(from, to, map);
             }
 
-            Transform rt = root.m_Transform;
-            Transform st = source.m_Transform;
-            Vector3 worldPos = position ?? st.position;
-            Quaternion worldRot = rotation ?? st.rotation;
-            if (parent != null) rt.Reparent(parent);
+            Transform rootTransform = root.m_Transform;
+            Transform sourceTransform = source.m_Transform;
+            Vector3 worldPos = position ?? sourceTransform.position;
+            Quaternion worldRot = rotation ?? sourceTransform.rotation;
+            if (parent != null) rootTransform.Reparent(parent);
             if (position.HasValue || worldPositionStays || parent == null)
             {
-                rt.position = worldPos;
-                rt.rotation = worldRot;
+                rootTransform.position = worldPos;
+                rootTransform.rotation = worldRot;
             }
             if (parent != null && worldPositionStays && !position.HasValue)
             {
-                Vector3 ws = st.lossyScale, ps = parent.lossyScale;
-                rt.localScale = new Vector3(ps.x == 0f ? ws.x : ws.x / ps.x, ps.y == 0f ? ws.y : ws.y / ps.y, ps.z == 0f ? ws.z : ws.z / ps.z);
+                Vector3 ws = sourceTransform.lossyScale, ps = parent.lossyScale;
+                rootTransform.localScale = new Vector3(ps.x == 0f ? ws.x : ws.x / ps.x, ps.y == 0f ? ws.y : ws.y / ps.y, ps.z == 0f ? ws.z : ws.z / ps.z);
             }
 
             bool asset = parent != null && parent.gameObject.m_IsAsset;
@@ -108,12 +108,12 @@ namespace UnityEngine
             foreach (Component c in source.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;
-                var cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                if (c is Behaviour b) ((Behaviour)cc).m_Enabled = b.m_Enabled;
-                if (c is Collider col) ((Collider)cc).enabled = col.enabled;
-                copy.AttachComponent(cc);
-                map[c] = cc;
-                pairs.Add((c, cc));
+                var componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                if (c is Behaviour b) ((Behaviour)componentCopy).m_Enabled = b.m_Enabled;
+                if (c is Collider col) ((Collider)componentCopy).enabled = col.enabled;
+                copy.AttachComponent(componentCopy);
+                map[c] = componentCopy;
+                pairs.Add((c, componentCopy));
             }
             foreach (Transform child in source.m_Transform.m_Children)
             {
@@ -132,11 +132,11 @@ namespace UnityEngine
             var list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object) && !coreTypes.Contains(t); t = t.BaseType)
             {
-                bool engine = engineSide && IsEngineType(t);
+                bool copyAllFields = engineSide && IsEngineType(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (!engine && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
+                    if (!copyAllFields && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
                     if (!IsSerializableType(f.FieldType, 0)) continue;
                     list.Add(f);
                 }

@@ -76,7 +76,7 @@ namespace UnityEngine
                 }
             }
 
-            MouseMessages();
+            SendMouseMessages();
 
             Action frame = Frame;
             if (frame != null)
@@ -604,7 +604,7 @@ namespace UnityEngine
 
         // ------------------------------------------------------------------ mouse messages
 
-        private static void MouseMessages()
+        private static void SendMouseMessages()
         {
             GameObject hit = null;
             Camera cam = Camera.main;

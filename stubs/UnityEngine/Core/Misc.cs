@@ -245,11 +245,11 @@ namespace UnityEngine.SceneManagement
         {
             UnityAction<Scene> handlers = sceneUnloaded;
             if (handlers == null) return;
-            foreach (Delegate d in handlers.GetInvocationList())
+            foreach (UnityAction<Scene> handler in handlers.GetInvocationList())
             {
                 try
                 {
-                    ((UnityAction<Scene>)d)(scene);
+                    handler(scene);
                 }
                 catch (Exception e)
                 {

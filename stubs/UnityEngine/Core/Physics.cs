@@ -74,17 +74,17 @@ namespace UnityEngine
             Vector3 o = tr.InverseTransformPoint(ray.origin);
             Vector3 d = tr.InverseTransformPoint(ray.origin + ray.direction) - o;
             if (d.sqrMagnitude < 1E-20f) return false;
-            var r = localTest(o, d);
-            if (!r.hit) return false;
-            Vector3 worldPoint = tr.TransformPoint(o + d * r.t);
+            var result = localTest(o, d);
+            if (!result.hit) return false;
+            Vector3 worldPoint = tr.TransformPoint(o + d * result.t);
             distance = Vector3.Distance(ray.origin, worldPoint);
             Vector3 s = tr.lossyScale;
-            Vector3 n = new Vector3(Safe(r.normal.x, s.x), Safe(r.normal.y, s.y), Safe(r.normal.z, s.z));
+            Vector3 n = new Vector3(SafeDivide(result.normal.x, s.x), SafeDivide(result.normal.y, s.y), SafeDivide(result.normal.z, s.z));
             normal = (tr.rotation * n).normalized;
             return true;
         }
 
-        private static float Safe(float a, float b) => b == 0f ? a : a / b;
+        private static float SafeDivide(float a, float b) => b == 0f ? a : a / b;
     }
 
     public class BoxCollider : Collider

@@ -40,8 +40,7 @@ namespace UnityEngine
             {
                 if (m_Instance == null || !ReferenceEquals(m_Instance, m_Material))
                 {
-                    Material source = m_Material;
-                    m_Instance = source != null ? new Material(source) : new Material { name = "Default-Material" };
+                    m_Instance = m_Material != null ? new Material(m_Material) : new Material { name = "Default-Material" };
                     m_Instance.name += " (Instance)";
                     m_Material = m_Instance;
                 }
