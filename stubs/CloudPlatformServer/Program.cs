@@ -16,9 +16,9 @@ namespace CloudPlatformServer
                 Console.Error.WriteLine("usage: CloudPlatformServer <port> [accountsFile]");
                 return 2;
             }
-            string accounts = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "accounts.json");
+            string accountsFile = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "accounts.json");
             using var server = new Server();
-            try { server.Start(port, accounts); }
+            try { server.Start(port, accountsFile); }
             catch (Exception e) { Console.Error.WriteLine("cannot start: " + e.Message); return 1; }
             Console.WriteLine("listening on " + server.BaseUrl);
             using var stop = new ManualResetEventSlim();

@@ -28,7 +28,7 @@ namespace CloudPlatformServer
 
     public sealed class Server : IDisposable
     {
-        static readonly JsonSerializerOptions Json = new JsonSerializerOptions
+        static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions
         {
             IncludeFields = true, PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip,
             AllowTrailingCommas = true, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
@@ -40,7 +40,7 @@ namespace CloudPlatformServer
         List<Account> accounts = new List<Account>();
         HttpListener listener;
         Thread loop;
-        int nextRecord;
+        int lastRecordId;
 
         public int Port { get; private set; }
         public string BaseUrl => "http://127.0.0.1:" + Port + "/";
@@ -50,28 +50,28 @@ namespace CloudPlatformServer
         public void Start(int port, string accountsFile)
         {
             if (listener != null) throw new InvalidOperationException("already started");
-            var list = JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(accountsFile), Json) ?? new List<Account>();
+            var list = JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(accountsFile), JsonOptions) ?? new List<Account>();
             foreach (var a in list)
             {
                 a.userInfo ??= new UserInfo();
                 a.userInfo.userName ??= a.userName;
             }
             accounts = list;
-            var l = new HttpListener();
-            l.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            l.Start();
-            listener = l;
+            var httpListener = new HttpListener();
+            httpListener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            httpListener.Start();
+            listener = httpListener;
             Port = port;
-            loop = new Thread(() => Loop(l)) { IsBackground = true, Name = "CloudPlatformServer" };
+            loop = new Thread(() => Loop(httpListener)) { IsBackground = true, Name = "CloudPlatformServer" };
             loop.Start();
         }
 
         public void Stop()
         {
-            var l = listener;
+            var httpListener = listener;
             listener = null;
-            if (l == null) return;
-            try { l.Stop(); l.Close(); } catch (Exception) { }
+            if (httpListener == null) return;
+            try { httpListener.Stop(); httpListener.Close(); } catch (Exception) { }
             loop?.Join(2000);
         }
 
@@ -83,12 +83,12 @@ namespace CloudPlatformServer
             lock (gate) return records.TryGetValue(recordId ?? "", out var r) ? r.steps.ToList() : null;
         }
 
-        void Loop(HttpListener l)
+        void Loop(HttpListener httpListener)
         {
             while (true)
             {
                 HttpListenerContext ctx;
-                try { ctx = l.GetContext(); }
+                try { ctx = httpListener.GetContext(); }
                 catch (Exception) { return; } // listener stopped
                 Task.Run(() => Handle(ctx));
             }
@@ -135,7 +135,7 @@ namespace CloudPlatformServer
             string text;
             using (var rd = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) text = rd.ReadToEnd();
             LoginData data;
-            try { data = JsonSerializer.Deserialize<LoginData>(text, Json); }
+            try { data = JsonSerializer.Deserialize<LoginData>(text, JsonOptions); }
             catch (JsonException) { return (400, "application/json", ToJson(Fail(400, "请求数据格式错误"))); }
             ResultData res;
             if (data == null || string.IsNullOrEmpty(data.userName) || string.IsNullOrEmpty(data.password))
@@ -158,7 +158,7 @@ namespace CloudPlatformServer
             if (!accounts.Any(a => a.userInfo.id == user)) return (404, "text/plain", "未知用户: " + user);
             lock (gate)
             {
-                string id = (++nextRecord).ToString();
+                string id = (++lastRecordId).ToString();
                 records[id] = new ExperimentRecord
                 {
                     recordid = id, itemID = q.GetValueOrDefault("itemID"), subID = q.GetValueOrDefault("subID"),
@@ -190,16 +190,16 @@ namespace CloudPlatformServer
 
         static ResultData Fail(int code, string message) => new ResultData { success = "false", message = message, code = code };
 
-        static string ToJson<T>(T value) => JsonSerializer.Serialize(value, Json);
+        static string ToJson<T>(T value) => JsonSerializer.Serialize(value, JsonOptions);
 
         // The client percent-encodes each value (Uri.EscapeDataString), so values are percent-decoded and '+' stays '+'.
         static Dictionary<string, string> Query(HttpListenerRequest req)
         {
             var result = new Dictionary<string, string>();
             string raw = req.RawUrl ?? "";
-            int qm = raw.IndexOf('?');
-            if (qm < 0) return result;
-            foreach (string part in raw.Substring(qm + 1).Split('&', StringSplitOptions.RemoveEmptyEntries))
+            int queryStart = raw.IndexOf('?');
+            if (queryStart < 0) return result;
+            foreach (string part in raw.Substring(queryStart + 1).Split('&', StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = part.IndexOf('=');
                 string k = Decode(eq < 0 ? part : part.Substring(0, eq)), v = eq < 0 ? "" : Decode(part.Substring(eq + 1));

@@ -75,10 +75,10 @@ namespace QFramework
         public static void Run(IAction action, MonoBehaviour owner, Action onFinish)
         {
             if (action == null) return;
-            var running = Running.Find(e => e.Action == action && !e.Removed);
-            if (running != null)
+            var existing = Running.Find(e => e.Action == action && !e.Removed);
+            if (existing != null)
             {
-                running.OnFinish += onFinish; // already running: no second runner, both callbacks fire
+                existing.OnFinish += onFinish; // already running: no second runner, both callbacks fire
                 return;
             }
             if (action.Status == ActionStatus.Finished) action.Reset();

@@ -134,10 +134,10 @@ namespace XNode
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             foreach (var field in types.SelectMany(t => t.GetFields(flags)))
             {
-                var port = field.GetCustomAttribute<PortAttribute>();
-                if (port == null || port.dynamicPortList || _ports.Any(p => p.fieldName == field.Name)) continue;
-                _ports.Add(new NodePort(field.Name, field.FieldType, port is InputAttribute ? NodePort.IO.Input : NodePort.IO.Output,
-                    port.connectionType, port.typeConstraint, false, this));
+                var attribute = field.GetCustomAttribute<PortAttribute>();
+                if (attribute == null || attribute.dynamicPortList || _ports.Any(p => p.fieldName == field.Name)) continue;
+                _ports.Add(new NodePort(field.Name, field.FieldType, attribute is InputAttribute ? NodePort.IO.Input : NodePort.IO.Output,
+                    attribute.connectionType, attribute.typeConstraint, false, this));
             }
         }
 
