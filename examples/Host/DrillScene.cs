@@ -164,12 +164,12 @@ namespace Host
             cloud.expStepUrl = cloudUrl + "step";
             cloud.itemID = "c4-leak-drill";
 
-            StepControllerSceneComponent steps = Add("StepController", components, typeof(StepControllerSceneComponent)).GetComponent<StepControllerSceneComponent>();
-            steps.graph = StepGraph();
-            steps.fmIndex = FmIndex;
+            StepControllerSceneComponent stepController = Add("StepController", components, typeof(StepControllerSceneComponent)).GetComponent<StepControllerSceneComponent>();
+            stepController.graph = StepGraph();
+            stepController.fmIndex = FmIndex;
             foreach ((int icon, string tip) in Steps)
             {
-                steps.iconDescriptionList.Add(new StepControllerSceneComponent.IconDesctription { iconIndex = icon, description = tip });
+                stepController.iconDescriptionList.Add(new StepControllerSceneComponent.IconDesctription { iconIndex = icon, description = tip });
             }
             Add("GameStartInit", components, typeof(GameStartInitSceneComponent));
         }

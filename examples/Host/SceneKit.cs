@@ -46,7 +46,7 @@ namespace Host
                 {
                     at = at.Find(names[i]) ?? Add(names[i], at, typeof(RectTransform)).transform;
                 }
-                Add(names[^1], at, parts[1].Split('+').SelectMany(Kind).Prepend(typeof(RectTransform)).ToArray());
+                Add(names[^1], at, parts[1].Split('+').SelectMany(ComponentsOf).Prepend(typeof(RectTransform)).ToArray());
             }
             foreach (Image image in window.GetComponentsInChildren<Image>(true).Where(image => image.name.Contains("Select") && !image.name.Contains("NoSelect") && !image.name.Contains("UnSelect")))
             {
@@ -55,7 +55,7 @@ namespace Host
             return window.GetComponent<T>();
         }
 
-        private static Type[] Kind(string kind)
+        private static Type[] ComponentsOf(string kind)
         {
             return kind switch
             {
