@@ -220,7 +220,7 @@ namespace Tests
             PressIcon(1);
             WaitStep(1);
             PressIcon(2);
-            WaitStep(2);
+            WaitStep(DrillScene.FmIndex);
             Assert.True(Engine.RunUntil(() => Get<Interactable>("fam_peij_177-2").enabled));
             Assert.False(Get<Interactable>("fam_peij_177").enabled);
             Wearer.TouchStart(Get<Interactable>("fam_peij_177"));
@@ -230,7 +230,7 @@ namespace Tests
             ListenerFrameComponent.Instance.stepControllerSceneComponent.StopTask();
             CloseValves();
             Engine.Run(2f);
-            Assert.Equal(2, Get<StepControllerSceneComponent>("SceneComponents/StepController").stepIndex);
+            Assert.Equal(DrillScene.FmIndex, Get<StepControllerSceneComponent>("SceneComponents/StepController").stepIndex);
         }
 
         [Fact]

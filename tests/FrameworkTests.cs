@@ -6,7 +6,7 @@ using static Tests.TestScene;
 
 namespace Tests
 {
-    /// <summary>The app framework's rules the drill's jobs rest on, seen through the drill scene's own windows and entities.</summary>
+    /// <summary>The app framework's rules the drill rests on, seen through the drill scene's own windows and entities.</summary>
     public class FrameworkTests
     {
         private static UniTaskFrameComponent Tasks => UniTaskFrameComponent.Instance;

@@ -299,7 +299,7 @@ namespace Tests
         [InlineData(false, Pause)]
         [InlineData(true, Pause, Resume)]
         [InlineData(false, Stop, Resume)]
-        public void AudioActions(bool music, params ControlStatus[] then)
+        public void AudioActions(bool musicPlaying, params ControlStatus[] then)
         {
             Reset();
             foreach (string clip in new[] { "bgm", "snd", "voc" })
@@ -315,7 +315,7 @@ namespace Tests
             }
             RegisterAndStart(graph);
             Engine.Run(0.1f);
-            Assert.Equal(music, AudioSourceWithClip("bgm").isPlaying);
+            Assert.Equal(musicPlaying, AudioSourceWithClip("bgm").isPlaying);
             Assert.True(AudioSourceWithClip("voc").isPlaying);
             Assert.True(AudioSourceWithClip(null).isPlaying);
         }
@@ -328,13 +328,13 @@ namespace Tests
             var step = Node<CustomComplexActionNode>(graph, node => node.id = "1");
             LinkTo<LogInfoActionNode>(graph, step, "Actions", node => { node.Message = "step"; node.WarningType = WarningType.Error; });
             graph.Load();
-            var extension = VisualizationExtensionManager.Instance;
-            extension.RegisterAction(graph);
-            Assert.Same(extension.GetAction("1"), extension.GetAndStart("1"));
-            Assert.Null(extension.GetAndStart("2"));
+            var extensionManager = VisualizationExtensionManager.Instance;
+            extensionManager.RegisterAction(graph);
+            Assert.Same(extensionManager.GetAction("1"), extensionManager.GetAndStart("1"));
+            Assert.Null(extensionManager.GetAndStart("2"));
             Assert.Equal(new[] { "step", "找不到动作2" }, Errors());
-            extension.Clear();
-            Assert.Null(extension.GetAction("1"));
+            extensionManager.Clear();
+            Assert.Null(extensionManager.GetAction("1"));
         }
 
         [Theory]
@@ -401,17 +401,17 @@ namespace Tests
         [Theory]
         [InlineData(RepeatTime.OnlyRepeatCount, 3)]
         [InlineData(RepeatTime.Forever, 8)]
-        public void RepeatCountOrForever(RepeatTime time, int min)
+        public void RepeatCountOrForever(RepeatTime repeatTime, int min)
         {
             Reset();
             var (graph, start) = NewStateMachineGraph();
-            var repeat = EnterAction<RepeatActionNode>(graph, start, node => { node.repeatTime = time; node.repeatCount = 3; });
+            var repeat = EnterAction<RepeatActionNode>(graph, start, node => { node.repeatTime = repeatTime; node.repeatCount = 3; });
             LogAction(graph, repeat, "r", "Actions");
             LinkTo<DelayActionNode>(graph, repeat, "Actions", node => node.DelayTime = 0.1f);
             RegisterAndStart(graph);
             Engine.Run(1f);
             Assert.InRange(LogCount("r"), min, min * 5 / 4);
-            Assert.Equal(time == RepeatTime.Forever ? Started : Finished, StateOf("S0").Status);
+            Assert.Equal(repeatTime == RepeatTime.Forever ? Started : Finished, StateOf("S0").Status);
         }
 
         [Fact]
@@ -479,7 +479,7 @@ namespace Tests
         [InlineData(PressType.Click, 1, 1)]
         [InlineData(PressType.Pressing, 3, 3)]
         [InlineData(PressType.Up, 0, 1)]
-        public void KeyCodeClickPressingUp(PressType type, int held, int released)
+        public void KeyCodeClickPressingUp(PressType type, int hitsWhileHeld, int hitsAfterRelease)
         {
             Reset();
             var graph = NewGraph();
@@ -490,7 +490,7 @@ namespace Tests
             {
                 Engine.SetKey(KeyCode.K, isHeld);
                 Engine.Run(0.05f);
-                Assert.Equal(isHeld ? held : released, LogCount("hit"));
+                Assert.Equal(isHeld ? hitsWhileHeld : hitsAfterRelease, LogCount("hit"));
             }
         }
 
@@ -567,10 +567,10 @@ namespace Tests
         public void RotateIncrement(SpaceType space, RotationType type)
         {
             Reset();
-            Transform box = Add("C", AddObject("P").transform).transform;
-            box.parent.rotation = Quaternion.Euler(0, 90, 0);
+            Transform child = Add("C", AddObject("P").transform).transform;
+            child.parent.rotation = Quaternion.Euler(0, 90, 0);
             Quaternion increment = Quaternion.Euler(90, 0, 0);
-            Quaternion startRotation = box.rotation;
+            Quaternion startRotation = child.rotation;
             StartWithEnterAction<RotateIncrementActionNode>(node =>
             {
                 node.gameObjectPath = "P/C";
@@ -581,7 +581,7 @@ namespace Tests
             });
             Engine.Run(0.1f);
             Quaternion expected = space == SpaceType.World ? increment * startRotation : startRotation * increment;
-            Assert.True(Quaternion.Angle(expected, box.rotation) < 0.5f);
+            Assert.True(Quaternion.Angle(expected, child.rotation) < 0.5f);
         }
 
         [Theory]
@@ -649,11 +649,11 @@ namespace Tests
         public void MeshColliderWithTriggerOffIsNoLongerATrigger()
         {
             Reset();
-            MeshCollider mesh = AddObject("Box", typeof(MeshCollider)).GetComponent<MeshCollider>();
-            mesh.convex = mesh.isTrigger = true;
+            MeshCollider meshCollider = AddObject("Box", typeof(MeshCollider)).GetComponent<MeshCollider>();
+            meshCollider.convex = meshCollider.isTrigger = true;
             StartWithEnterAction<ColliderActionNode>(node => { node.gameObjectPath = "Box"; node.enableCollider = true; node.colliderType = ColliderType.MeshCollider; });
             Engine.Step();
-            Assert.False(mesh.convex || mesh.isTrigger);
+            Assert.False(meshCollider.convex || meshCollider.isTrigger);
         }
 
         [Fact]
@@ -686,14 +686,14 @@ namespace Tests
         [Theory]
         [InlineData(true, 2)]
         [InlineData(false, 1)]
-        public void ResetFsmOrState(bool fsm, int bRuns)
+        public void ResetFsmOrState(bool resetWholeFsm, int bRuns)
         {
             Reset();
             var (graph, start) = NewStateMachineGraph();
             LogAction(graph, start, "a");
             LogAction(graph, NextState(graph, start), "b");
             var resetterStart = StartState(graph, "R");
-            if (fsm)
+            if (resetWholeFsm)
             {
                 EnterAction<ResetFsmActionNode>(graph, resetterStart, node => node.fsmName = "F");
             }
