@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -67,7 +66,7 @@ public class CloudPlatform
             }
             str += item.Key + "=" + Uri.EscapeDataString(item.Value);
         }
-        return Regex.Unescape(str);
+        return str;
     }
 
 }
